@@ -16,7 +16,7 @@ public class ChallengeInfo : MonoBehaviour {
 
     void OnDrawGizmos ()
     {
-        // startPos is assigned only here, while gizmos are drawn, and is zero until then.
+        // The editor draws the start marker here; GetStartPos reads the position itself.
         startPos = transform.position;
 
         Gizmos.color = Color.green;
@@ -30,7 +30,7 @@ public class ChallengeInfo : MonoBehaviour {
 
     public Vector3 GetStartPos()
     {
-        return startPos;
+        return transform.position;
     }
 
     public Vector3 GetEndPos()

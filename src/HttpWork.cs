@@ -24,8 +24,7 @@ public class HttpWork : UnitySingleton<HttpWork>
     private bool isOpen = true;
 
     /// <summary>
-    /// Updated only while a caller runs CheckNet, at most every 2 seconds. Until then it stays
-    /// true.
+    /// Kept in step with the reachability by CheckNet, which Start runs, every 2 seconds.
     /// </summary>
     public bool isConnect = true;
 
@@ -242,6 +241,7 @@ public class HttpWork : UnitySingleton<HttpWork>
 
     private void Start()
     {
+        StartCoroutine(CheckNet());
     }
 
     /// <summary>

@@ -17,11 +17,13 @@ public class RankItem : MonoBehaviour {
         {
             // Ranks 1 to 3 use rankSprite entries 0 to 2, so rank must be at least 1.
             img_Rank.sprite = MenuController.Instance.rankSprite[rank-1];
+            img_Rank.gameObject.SetActive(true);
             txt_Rank.gameObject.SetActive(false);
         }
         else
         {
             img_Rank.gameObject.SetActive(false);
+            txt_Rank.gameObject.SetActive(true);
             txt_Rank.text = rank.ToString();
         }
 
