@@ -56,7 +56,7 @@ public class HttpWork : UnitySingleton<HttpWork>
     /// <returns></returns>
     private IEnumerator Get(string url, string headerName, string headerContent, Dictionary<string, string> pargams, EventCallBack<string> getCallBack)
     {
-        UnityWebRequest www = UnityWebRequest.Get(url);
+        using UnityWebRequest www = UnityWebRequest.Get(url);
 
         if (headerName != null && headerContent != null)
         {
@@ -114,7 +114,7 @@ public class HttpWork : UnitySingleton<HttpWork>
     private IEnumerator Post(string url, string headerName, string headerContent, WWWForm w, Dictionary<string, string> pargams, EventCallBack<string> getCallBack)
     {
         // Form fields travel in the body, and the same pairs are signed in sorted key order.
-        UnityWebRequest www = UnityWebRequest.Post(url, w);
+        using UnityWebRequest www = UnityWebRequest.Post(url, w);
 
         if (headerName != null && headerContent != null)
         {
@@ -213,7 +213,7 @@ public class HttpWork : UnitySingleton<HttpWork>
     /// <returns></returns>
     private IEnumerator GetTexture(string url, EventCallBack<Texture2D> getCallBack)
     {
-        var wr = new UnityWebRequest(url);
+        using var wr = new UnityWebRequest(url);
         // true keeps the downloaded texture readable from script.
         DownloadHandlerTexture texDl = new DownloadHandlerTexture(true);
         wr.downloadHandler = texDl;

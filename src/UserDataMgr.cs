@@ -9,7 +9,7 @@ public class UserDataMgr : UnitySingleton<UserDataMgr>
     private string userToken;
     private AndroidJavaObject _ajc;
 
-    public List<RankItemData> rankItemDatas;
+    public List<RankItemData> rankItemDatas = new List<RankItemData>();
     public RankItemData self;
     public string ID;
     public string GetAndroidID()

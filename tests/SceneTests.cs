@@ -47,6 +47,18 @@ txt_Score: 160
     }
 
     [Fact]
+    public void LeaderboardOpensEmptyWhenSignInFailed()
+    {
+        using var server = Play.Server();
+        Play.Device("", 0);
+        Host.Start();
+        var log = Play.Capture();
+        Host.Click("btn_Rank");
+        Assert.Contains("Toast: 网络错误", log.ToString());
+        Assert.Equal(Screen("txt_Rank: ", "txt_ID: ", "txt_Score: "), Host.Screen());
+    }
+
+    [Fact]
     public void MyInfoTogglesThePlayerId()
     {
         using var server = Play.Server();

@@ -10,7 +10,7 @@ using StbImageSharp;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private static readonly HttpClient client = new HttpClient();
         private readonly string url;
@@ -44,6 +44,11 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri) { downloadHandler = new DownloadHandler() };
 
         public static UnityWebRequest Post(string uri, WWWForm formData) => new UnityWebRequest(uri, "POST", formData) { downloadHandler = new DownloadHandler() };
+
+        // The stand-in holds no native request: each response is released as soon as it is read.
+        public void Dispose()
+        {
+        }
 
         public void SetRequestHeader(string name, string value) => headers[name] = value;
 
