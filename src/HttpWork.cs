@@ -39,10 +39,10 @@ public class HttpWork : UnitySingleton<HttpWork>
         string[] keys, string[] values, EventCallBack<string> getCallBack)
     {
         //协成中传递字典不好传递，所以就转换成字典传递
-        Dictionary<string, string> pargams = GetDictionaryString(keys, values);
+        Dictionary<string, string> parameters = GetDictionaryString(keys, values);
         // If keys and values differ in length, the dictionary is null and the signature covers no
         // parameters.
-        StartCoroutine(Get(url, headerName, headerContent, pargams, getCallBack));
+        StartCoroutine(Get(url, headerName, headerContent, parameters, getCallBack));
     }
 
     /// <summary>
@@ -51,10 +51,10 @@ public class HttpWork : UnitySingleton<HttpWork>
     /// <param name="url"></param>
     /// <param name="headerName"></param>
     /// <param name="headerContent"></param>
-    /// <param name="pargams"></param>
+    /// <param name="parameters"></param>
     /// <param name="getCallBack"></param>
     /// <returns></returns>
-    private IEnumerator Get(string url, string headerName, string headerContent, Dictionary<string, string> pargams, EventCallBack<string> getCallBack)
+    private IEnumerator Get(string url, string headerName, string headerContent, Dictionary<string, string> parameters, EventCallBack<string> getCallBack)
     {
         using UnityWebRequest www = UnityWebRequest.Get(url);
 
@@ -65,18 +65,17 @@ public class HttpWork : UnitySingleton<HttpWork>
 
         //签名请求头
         www.SetRequestHeader("secretid", WebURL.PublicKey);
-        // Whole Unix seconds. 621355968000000000 is the tick count at 1970-01-01 UTC, and one
-        // second is 10,000,000 ticks.
-        string timespan = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000L) / 10000000L).ToString();
+        // Whole Unix seconds.
+        string timespan = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         www.SetRequestHeader("timespan", timespan);
         // A new GUID per request makes each signature differ, even within the same second.
         string nonce = Guid.NewGuid().ToString();
         www.SetRequestHeader("nonce", nonce);
         string paramStr = "";
-        if (pargams != null)
+        if (parameters != null)
         {
             // Entries arrive in key order from GetDictionaryString, so {b:2, a:1} signs as "a1b2".
-            foreach (KeyValuePair<string, string> item in pargams)
+            foreach (KeyValuePair<string, string> item in parameters)
             {
                 paramStr += item.Key + item.Value;
             }
@@ -111,7 +110,7 @@ public class HttpWork : UnitySingleton<HttpWork>
     /// <param name="values"></param>
     /// <param name="getCallBack"></param>
     /// <returns></returns>
-    private IEnumerator Post(string url, string headerName, string headerContent, WWWForm w, Dictionary<string, string> pargams, EventCallBack<string> getCallBack)
+    private IEnumerator Post(string url, string headerName, string headerContent, WWWForm w, Dictionary<string, string> parameters, EventCallBack<string> getCallBack)
     {
         // Form fields travel in the body, and the same pairs are signed in sorted key order.
         using UnityWebRequest www = UnityWebRequest.Post(url, w);
@@ -123,14 +122,14 @@ public class HttpWork : UnitySingleton<HttpWork>
 
         //签名请求头
         www.SetRequestHeader("secretid", WebURL.PublicKey);
-        string timespan = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000L) / 10000000L).ToString();
+        string timespan = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         www.SetRequestHeader("timespan", timespan);
         string nonce = Guid.NewGuid().ToString();
         www.SetRequestHeader("nonce", nonce);
         string paramStr = "";
-        if (pargams != null)
+        if (parameters != null)
         {
-            foreach (KeyValuePair<string, string> item in pargams)
+            foreach (KeyValuePair<string, string> item in parameters)
             {
                 paramStr += item.Key + item.Value;
             }
@@ -164,7 +163,7 @@ public class HttpWork : UnitySingleton<HttpWork>
         string[] keys, string[] values, EventCallBack<string> getCallBack)
     {
         //协成中传递字典不好传递，所以就转换成字典传递
-        Dictionary<string, string> pargams = GetDictionaryString(keys, values);
+        Dictionary<string, string> parameters = GetDictionaryString(keys, values);
 
         //生成WWWForm对象传参
         WWWForm form = new WWWForm();
@@ -175,7 +174,7 @@ public class HttpWork : UnitySingleton<HttpWork>
             {
                 form.AddField(keys[i], values[i]);
             }
-            StartCoroutine(Post(url, headerName, headerContent, form, pargams, getCallBack));
+            StartCoroutine(Post(url, headerName, headerContent, form, parameters, getCallBack));
         }
         else
         {
@@ -228,9 +227,7 @@ public class HttpWork : UnitySingleton<HttpWork>
         }
         else
         {
-            Texture2D texture = null;
-            texture = texDl.texture;
-            getCallBack(texture);
+            getCallBack(texDl.texture);
         }
     }
     
@@ -315,11 +312,10 @@ public class HttpWork : UnitySingleton<HttpWork>
     /// <returns></returns>
     public static string UserMd5(string str)
     {
-        string cl = str;
         StringBuilder builder = new StringBuilder();
         MD5 md5 = MD5.Create();
         //开始加密
-        byte[] resultArray = md5.ComputeHash(Encoding.UTF8.GetBytes(cl));
+        byte[] resultArray = md5.ComputeHash(Encoding.UTF8.GetBytes(str));
         for (int i = 0; i < resultArray.Length; i++)
         {
             // "X2" gives two uppercase hex digits per byte, so the 16-byte hash becomes 32
