@@ -85,10 +85,10 @@ public class RankItemData
     public string index;
     public string id;
     public string score;
-    public RankItemData(string i, string id, string s)
+    public RankItemData(string index, string id, string score)
     {
-        index = i;
+        this.index = index;
         this.id = id;
-        score = s;
+        this.score = score;
     }
 }

@@ -65,9 +65,9 @@ public class UserDataMgr : UnitySingleton<UserDataMgr>
 
                     // The best score comes from the "Best" preference and is 0 when nothing has
                     // been saved yet.
-                    int rank = PlayerPrefs.GetInt("Best", 0);
+                    int best = PlayerPrefs.GetInt("Best", 0);
 
-                    UnitySingleton<UserDataMgr>.Instance.SetRankData(rank);
+                    UnitySingleton<UserDataMgr>.Instance.SetRankData(best);
                     
                     if (callBack != null)
                         callBack(true, null);

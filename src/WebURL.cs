@@ -62,7 +62,7 @@ public class WebURL
     /// <summary>
     /// 上传排名
     /// </summary>
-    public static string UpdateSelfData = rankName + ("editdrabevex");
+    public static string UpdateSelfData = rankName + "editdrabevex";
 
 
     /// <summary>
